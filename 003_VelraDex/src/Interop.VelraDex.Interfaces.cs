@@ -1,0 +1,52 @@
+#pragma warning disable 1591
+
+namespace VelraDex
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+
+
+    /// <summary>
+    /// This is the dispatch interface of the native component. Calls go through IDispatch by
+    /// DispId, so the ids must match the component, not the member order.
+    /// </summary>
+    [ComImport()]
+    [Guid("19105525-15CD-4E91-8C6F-823D30CB8D0B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable)]
+    public interface _DVelraDex
+    {
+
+        [DispId(4)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Connect();
+
+        [DispId(5)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Disconnect();
+
+        /// <summary>
+        /// The command text is marshaled as a BSTR.
+        /// </summary>
+        [DispId(8)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Send([In()][MarshalAs(UnmanagedType.BStr)] string commandString);
+
+        /// <summary>
+        /// This is the reply to a LogNeedsOverwrite event.
+        /// </summary>
+        [DispId(10)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void OverwriteLog([In()] bool overwrite);
+
+        /// <summary>
+        /// This continues after a ServerMismatch event.
+        /// </summary>
+        [DispId(11)]
+        [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void Resume([In()] bool remember);
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,236 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace SynoVan.MozNet
+{
+    /// <summary>
+    /// Xulrunner Embed Manager class for #MZSL,#MZAIO
+    /// </summary>
+    public static class MozEmbedManager
+    {
+        // This is the main 'PreInit' class that initializes xulrunner embedding in an assembly calling, extracting, and loading embedded components.
+
+        static readonly string RuntimeReleaseCode = "3.6.27.1";
+        static readonly string SharpZipFileName = "SynoVan.MozNet.embeds.ICSharpCode.SharpZipLib.dll";
+        static readonly string RuntimeZipFileName = "SynoVan.MozNet.embeds.xulrunner.zip";
+        static readonly string ExtractPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SynoVan\\Runtimes\\XR{0}");
+
+        static string _xrPath = null;
+
+        internal static string ZipExtractPath { get; set; }
+
+
+        /// <summary>
+        /// Gets the Runtime directory.
+        /// </summary>
+        public static string GetRuntimeDirectory()
+        {
+            return ExtractRuntime();
+        }
+
+        // Extract the runtime zip from resource to common app-data
+        static string ExtractRuntime()
+        {
+            Assembly entryAsm = Assembly.GetEntryAssembly();
+
+            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
+
+            // Extract runtime
+            var extractPath = String.Format(ExtractPath, temp_version);
+            bool extract = false;
+
+            // Extract first time run
+            if (!Directory.Exists(extractPath)) { Directory.CreateDirectory(extractPath); extract = true; }
+            else if (!File.Exists(Path.Combine(extractPath, "Xul.dll"))) extract = true;
+
+            // Extract on Runtime version change
+            var current = GetCurrentVersion();
+
+            // The directory exists by this point, so SetCurrentVersion can write the file.
+            if (String.IsNullOrEmpty(current)) { extract = true; SetCurrentVersion(RuntimeReleaseCode); }
+            else
+            {
+                var old = new Version(RuntimeReleaseCode);
+                var curr = new Version(current);
+
+                if (old > curr) { extract = true; SetCurrentVersion(old.ToString()); }
+            }
+
+            if (extract)
+            {
+                // FastZip is reached only by reflection, so SharpZipLib must be loaded from its
+                // embedded resource first.
+                bool loaded = ExtractSharpZipLib();
+                if (loaded)
+                {
+                    // A missing zip resource gives a null stream, skipping extraction; the xul.dll
+                    // check below then yields null.
+                    using (var zipStream = ExtractZipFileToStream())
+                        if ((zipStream != null && zipStream.Length > 0) && loaded)
+                            using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
+                            {
+                                if (!szl.ExtractZipStream(zipStream, extractPath))
+                                    throw new Exception("Unable to extract embedded runtime.");
+                            }
+                    // Drops only the reference; an assembly loaded into the AppDomain stays
+                    // loaded.
+                    ASMSharpZip = null;
+                }
+            }
+
+            var fPath = System.IO.Path.Combine(extractPath, "xul.dll");
+
+            if (!File.Exists(fPath)) extractPath = null;
+
+            return extractPath;
+        }
+       
+        // Persist the current runtime version
+        static void SetCurrentVersion(string version)
+        {
+            Assembly entryAsm = Assembly.GetEntryAssembly();
+
+            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
+            
+            var extractPath = String.Format(ExtractPath, temp_version);
+
+            if (Directory.Exists(extractPath))
+            {
+                var info_file = System.IO.Path.Combine(extractPath, "moznet.dat");
+                File.WriteAllText(info_file, Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(version)));
+            }
+        }
+        // Get current runtime version
+        static string GetCurrentVersion()
+        {
+            // Stays null when the folder or moznet.dat is missing, which ExtractRuntime treats as
+            // a first run.
+            string current = null;
+            Assembly entryAsm = Assembly.GetEntryAssembly();
+
+            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
+
+            var extractPath = String.Format(ExtractPath, temp_version);
+
+            if (Directory.Exists(extractPath))
+            {
+                var info_file = System.IO.Path.Combine(extractPath, "moznet.dat");
+                if (File.Exists(info_file))
+                {
+                    current =
+                        System.Text.Encoding.Default.GetString(Convert.FromBase64String(File.ReadAllText(info_file)));
+                }
+            }
+            return current;
+        }
+
+        static bool OnRemovableDrive
+        {
+            get
+            {
+                bool res = false;
+
+                DriveInfo[] driveList = DriveInfo.GetDrives();
+
+                for (int i = 0; i < driveList.Length; i++)
+                {
+                    DriveInfo drive = driveList[i];
+
+                    if (drive.DriveType == DriveType.Removable)
+                    {
+                        var ext_drive = drive.RootDirectory;
+                        var pwd_drive = new DirectoryInfo(Directory.GetCurrentDirectory()).Root;
+                        // True when the current directory's root, e.g. "E:\", is the root of a
+                        // removable drive.
+                        if (ext_drive.Root.Name == pwd_drive.Root.Name) { res = true; break; }
+                    }
+                }
+
+                return res;
+            }
+        }
+        static string XulRunnerPath
+        {
+            get
+            {
+                return _xrPath;
+            }
+            set
+            {
+                // On a removable drive the assigned value is ignored in favour of the current
+                // directory.
+                _xrPath = OnRemovableDrive ? Directory.GetCurrentDirectory() : value;
+                if (!Directory.Exists(_xrPath)) Directory.CreateDirectory(_xrPath);
+            }
+        }
+        static bool XRExtractionRequired
+        {
+            get
+            {
+                bool extract = true;
+                if (!String.IsNullOrEmpty(XulRunnerPath))
+                {
+                    var xr_path_new = XulRunnerPath + "\\xulrunner";
+                    if (Directory.Exists(xr_path_new)) extract = !File.Exists(xr_path_new + "\\xul.dll");
+                    // ZipExtractPath is set only when xul.dll is found; XPComponentRegistrar's
+                    // static constructor reads it once.
+                    if (!extract) ZipExtractPath = xr_path_new;
+                }
+                return extract;
+            }
+        }
+        internal static Assembly ASMSharpZip { get; private set; }
+        internal static Stream ExtractZipFileToStream()
+        {
+            return Assembly.GetExecutingAssembly().GetManifestResourceStream(RuntimeZipFileName);
+        }
+        // Extract asssemblu from resource
+        static byte[] ExtractAssembly(string asmName)
+        {
+            byte[] buffer = null;
+
+            using (var st_asm = Assembly.GetExecutingAssembly().GetManifestResourceStream(asmName))
+            {
+                if (st_asm != null) buffer = StreamToBytes(st_asm);
+            }
+
+            return buffer;
+        }
+
+        // Extract #SharpZipLib from resource
+        private static bool ExtractSharpZipLib()
+        {
+            var asm = ExtractAssembly(SharpZipFileName);
+
+            if ((asm != null) && (asm.Length > 0)) { ASMSharpZip = Assembly.Load(asm); return true; }
+
+            return false;
+        }
+        private static byte[] StreamToBytes(Stream input)
+        {
+            int length = (input.CanSeek) ? (int)input.Length : 0;
+            var temp_buffer = new MemoryStream(length);
+            try
+            {
+                int read;
+                var buffer = new byte[4096];
+                do
+                {
+                    // Only a zero read marks the end; writing that final empty chunk is harmless.
+                    read = input.Read(buffer, 0, buffer.Length);
+                    temp_buffer.Write(buffer, 0, read);
+                } while (read != 0);
+
+                return temp_buffer.ToArray();
+            }
+            finally
+            {
+                if (temp_buffer != null) temp_buffer.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace SynoVan.MozNet
+{
+	/// <summary>
+	/// XPCOM component helper class (Internal access)
+	/// </summary>
+    static class XPComponentRegistrar
+    {
+        /// <summary>
+        /// Both cache files are deleted whenever SaveCompList writes the list.
+        /// </summary>
+        static readonly string compreg_dat = "compreg.dat";
+        static readonly string xpti_dat = "xpti.dat";
+
+        /// <summary>
+        /// Null when components.list is missing or empty; then list edits do nothing and nothing is
+        /// saved.
+        /// </summary>
+        static List<string> _compList = null;
+        static string CompListPath { get; set; }
+        internal static List<string> ComponentList { get { return _compList; } private set { _compList = value; } }
+
+        internal static string ComponentDirPath
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(CompListPath))
+                    return Path.GetDirectoryName(CompListPath);
+                return null;
+            }
+        }
+        internal static string ConfigFilePath = null;
+
+        /// <summary>
+        /// Runs once, on first use of this class, so ZipExtractPath must already be set. If that
+        /// folder is missing, CompListPath stays the bare folder path.
+        /// </summary>
+        static XPComponentRegistrar()
+        {
+            CompListPath = MozEmbedManager.ZipExtractPath;
+            if (!string.IsNullOrEmpty(CompListPath))
+            {
+                if (Directory.Exists(CompListPath))
+                {
+                    // e.g. "C:\App\xulrunner" gives "C:\App\xulrunner\components\components.list".
+                    CompListPath = Path.Combine(CompListPath, "components\\components.list");
+                    if (File.Exists(CompListPath))
+                    {
+                        var rd = File.ReadAllText(CompListPath);
+                        if (!string.IsNullOrEmpty(rd))
+                        {
+                            _compList = new List<string>();
+                            // Split on \n only, matching SaveCompList's format; duplicates are
+                            // dropped, keeping first-seen order.
+                            foreach (var tmp in rd.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries))
+                                if (!_compList.Contains(tmp)) _compList.Add(tmp);
+                        }
+                    }
+                }
+            }
+        }
+        // *** Initializes the XPCOM component handler        
+        internal static void Init()
+        {
+
+        }
+        // *** Loads a custom compoenent config file and updates it
+
+        // Format:      <Register / Unregister /> , < name(.xpt) , name(.dll) />
+
+        internal static void LoadConfigFile(string filePath)
+        {
+            if (!string.IsNullOrEmpty(filePath))
+            {
+                if (File.Exists(filePath))
+                {
+                    string baseDir = System.IO.Path.GetDirectoryName(filePath);
+
+                    ConfigFilePath = filePath;
+                    var temp = File.ReadAllText(ConfigFilePath);
+
+                    if (!string.IsNullOrEmpty(temp))
+                    {
+                        using (StringReader sr = new StringReader(temp))
+                        {
+                            string line = null;
+
+                            // -2 means no section header seen yet; entry lines before one are
+                            // ignored.
+                            int op = -2;
+
+                            while ((line = sr.ReadLine()) != null)
+                            {
+                                // Start if not a Comment
+                                if ((!string.IsNullOrEmpty(line)) && (!line.StartsWith("//")) && (!line.StartsWith("#")))
+                                {
+                                    // Only one trailing comment marker is stripped; "#" is checked
+                                    // only when "//" is absent.
+                                    if (line.Contains("//")) line = line.Substring(0, line.IndexOf("//"));
+                                    else if (line.Contains("#")) line = line.Substring(0, line.IndexOf("#"));
+
+                                    // Not part of the else-if chain below, so an [upgrade] header
+                                    // line also reaches entry handling, where without a comma it
+                                    // does nothing. Headers match case-insensitively.
+                                    if (line.ToLower().Contains("[upgrade]")) op = -1; // Upgrade component
+
+                                    if (line.ToLower().Contains("[register]")) op = 0; // New component
+
+                                    else if (line.ToLower().Contains("[unregister]")) op = 1; // Unregister
+                                    
+                                    else if (op > -2)
+                                    {
+                                        // Setup up component
+                                        string n = null, dll = null;
+
+                                        if (line.Contains(","))
+                                        {
+                                            var comp = line.Split(',');
+
+                                            // Either order works; the part ending in "xpt" is the
+                                            // type library. e.g. "foo.dll, foo.xpt" gives n
+                                            // "foo.xpt", dll "foo.dll". Extra comma-separated
+                                            // parts are ignored.
+                                            n = (comp[0].ToLower().EndsWith("xpt") ? comp[0] : comp[1]).Trim();
+                                            dll = (!comp[0].ToLower().EndsWith("xpt") ? comp[0] : comp[1]).Trim();
+                                        }
+
+                                        switch (op)
+                                        {
+                                            // Upgrade
+
+                                            case -1:
+
+                                                if (line.Contains(","))
+                                                {
+                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_dll = GetComponentFilePath(dll);
+
+                                                    // A name resolving outside the components folder
+                                                    // skips the whole entry.
+                                                    if ((path_n == null) || (path_dll == null))
+                                                        break;
+
+                                                    RemoveCompFromList(dll);
+                                                    // Remove then append moves the entry to the list
+                                                    // end.
+                                                    AppendCompToList(dll);
+
+                                                    if (File.Exists(path_n))
+                                                        File.Delete(path_n);
+
+                                                    if (File.Exists(path_dll))
+                                                        File.Delete(path_dll);
+
+                                                    // Sources are read from the config file's folder. A
+                                                    // missing source throws here, after the old files
+                                                    // are deleted and before the list is saved.
+                                                    var _n = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
+                                                    writeByteArrayToFile(_n, path_n);
+
+                                                    var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
+                                                    writeByteArrayToFile(_dll, path_dll);
+                                                }
+
+                                                break;
+
+
+                                            // Register
+
+                                            case 0:
+
+                                                if (line.Contains(","))
+                                                {
+                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_dll = GetComponentFilePath(dll);
+
+                                                    if ((path_n == null) || (path_dll == null))
+                                                        break;
+
+                                                    AppendCompToList(dll);
+
+                                                    var _xpt = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
+                                                    writeByteArrayToFile(_xpt, path_n);
+
+                                                    var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
+                                                    writeByteArrayToFile(_dll, path_dll);
+                                                }
+
+                                                break;
+
+
+                                            // Unregister
+
+                                            case 1:
+
+                                                if (line.Contains(","))
+                                                {
+                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_dll = GetComponentFilePath(dll);
+
+                                                    if ((path_n == null) || (path_dll == null))
+                                                        break;
+
+                                                    RemoveCompFromList(dll);
+
+                                                    // Files already absent are skipped.
+                                                    if (File.Exists(path_n))
+                                                        File.Delete(path_n);
+
+                                                    if (File.Exists(path_dll))
+                                                        File.Delete(path_dll);
+                                                }
+
+                                                break;
+                                        }
+
+                                    }
+                                }
+                            }
+
+                            // Saved once after the whole file, so every section's edits land in
+                            // one write.
+                            SaveCompList();
+                        }
+                    }
+                }
+            }
+        }
+
+        // Resolve a component file name inside the components directory (null if it points elsewhere)
+        static string GetComponentFilePath(string name)
+        {
+            // The trailing separator stops "C:\X\components2" passing as inside "C:\X\components".
+            // e.g. "..\a.dll" or a rooted "D:\a.dll" resolves elsewhere and is rejected.
+            var dirFull = Path.GetFullPath(ComponentDirPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var full = Path.GetFullPath(Path.Combine(ComponentDirPath, name));
+
+            return full.StartsWith(dirFull, StringComparison.OrdinalIgnoreCase) ? full : null;
+        }
+
+        // Write a file from bytes
+        static bool writeByteArrayToFile(byte[] buff, string fileName)
+        {
+            bool ok = false;
+
+            try
+            {
+                // FileMode.Create truncates an existing file; any error is swallowed and reported
+                // as false.
+                FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite);
+                BinaryWriter bin = new BinaryWriter(fs);
+
+                bin.Write(buff);
+                bin.Close();
+
+                ok = true;
+            }
+            catch { }
+            return ok;
+        }
+        internal static void RemoveCompFromList(string compName)
+        {
+            if (!string.IsNullOrEmpty(compName))
+                if ((_compList != null) && (_compList.Contains(compName))) _compList.Remove(compName);
+        }
+        internal static void AppendCompToList(string compName)
+        {
+            // Only null is rejected; duplicates are skipped.
+            if (compName != null)
+                if ((_compList != null) && !_compList.Contains(compName)) _compList.Add(compName);
+        }
+        internal static void SaveCompList()
+        {
+            if (!string.IsNullOrEmpty(CompListPath))
+            {
+                // An empty list writes nothing and leaves the old file and cache files in place.
+                if ((ComponentList != null) && (ComponentList.Count > 0))
+                {
+                    string stream = null;
+                    // e.g. [a.dll, b.dll] gives "a.dll\nb.dll\n".
+                    foreach (var comp in ComponentList) stream += comp + "\n";
+
+                    if (!string.IsNullOrEmpty(stream))
+                    {
+                        File.WriteAllText(CompListPath, stream);
+
+                        File.Delete(Path.Combine(ComponentDirPath, compreg_dat));
+                        File.Delete(Path.Combine(ComponentDirPath, xpti_dat));
+                    }
+                }
+            }
+        }
+    }
+}
