@@ -67,7 +67,7 @@ namespace EnkyLC
 		/// The constructor reads this value when it opens the dongle, so it must be set before
 		/// construction. Changing it later does not affect dongles that are already open.
 		/// </summary>
-		public static Int32 VendorKey = 0x44454D4F;
+		public static UInt32 VendorKey = 0x44454D4F;
 		private EnkyLCHandle _Handle = EnkyLCHandle.Empty;
 
 		/// <summary>

@@ -38,5 +38,30 @@ namespace VelraDex
         [DispId(11)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void Resume([In()] bool remember);
+
+        [DispId(6)]
+        public virtual extern string ArgumentLine
+        {
+            [return: MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            get;
+            [param: In()][param: MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            set;
+        }
+
+        public virtual extern event _DVelraDexEvents_BeepEventHandler Beep;
+
+        public virtual extern event _DVelraDexEvents_ConnectedEventHandler Connected;
+
+        public virtual extern event _DVelraDexEvents_DisconnectedEventHandler Disconnected;
+
+        public virtual extern event _DVelraDexEvents_ErrorEventHandler Error;
+
+        public virtual extern event _DVelraDexEvents_ServerMismatchEventHandler ServerMismatch;
+
+        public virtual extern event _DVelraDexEvents_EventLoggedEventHandler EventLogged;
+
+        public virtual extern event _DVelraDexEvents_LogNeedsOverwriteEventHandler LogNeedsOverwrite;
     }
 }

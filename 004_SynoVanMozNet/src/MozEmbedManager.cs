@@ -183,6 +183,25 @@ namespace SynoVan.MozNet
                 return extract;
             }
         }
+        // Called by Xpcom.Initialize: extracts the embedded runtime into XulRunnerPath\xulrunner
+        // where it is missing there; XRExtractionRequired then sets ZipExtractPath.
+        internal static void InitializeRuntime(string xulRunnerPath)
+        {
+            XulRunnerPath = xulRunnerPath;
+            if (!XRExtractionRequired) return;
+
+            if (ExtractSharpZipLib())
+            {
+                using (var zipStream = ExtractZipFileToStream())
+                using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
+                {
+                    if (!szl.ExtractZipStream(zipStream, XulRunnerPath + "\\xulrunner"))
+                        throw new Exception("Unable to extract embedded runtime.");
+                }
+                ASMSharpZip = null;
+            }
+            if (XRExtractionRequired) throw new Exception("Unable to extract embedded runtime.");
+        }
         internal static Assembly ASMSharpZip { get; private set; }
         internal static Stream ExtractZipFileToStream()
         {
