@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Runs on the dongle stand-in with ENKYLC_DONGLES set by tests/run: six dongles of the default
+    // Runs on the dongle stand-in with ENKYLC_DONGLES set by tests/run.sh: six dongles of the default
     // vendor key, serial numbers 1001 to 1006; each test uses its own dongle.
     public class EnkyLCDongleTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The window as the example start joins it, on the browser stand-in; ENKYLC_DONGLES (tests/run)
+    // The window as the example start joins it, on the browser stand-in; ENKYLC_DONGLES (tests/run.sh)
     // attaches no dongle of the window's vendor key. Pages, the update package, a file to download
     // and a program to open outside, which records that it ran, are made in a temporary folder.
     public sealed class WindowFixture : IDisposable
@@ -259,7 +259,7 @@ namespace Tests
         }
     }
 
-    // Run by tests/run with ENKYLC_DONGLES attaching one dongle of the window's vendor key: the
+    // Run by tests/run.sh with ENKYLC_DONGLES attaching one dongle of the window's vendor key: the
     // generic-user password is a hidden placeholder longer than 8 characters, so the window's
     // dongle paths stop at EnkyLCDongle's length check.
     [Trait("Dongles", "Attached")]
