@@ -166,19 +166,24 @@ int EnkyLC_Password(int handle, int type, const unsigned char *password)
 	return Success;
 }
 
-static int CheckAdministrator(Session *session)
+/* A call that needs a login, or the administrator's where administratorOnly is set. */
+static int CheckLogin(Session *session, int administratorOnly)
 {
 	if (session == NULL)
 	{
 		return InvalidParameter;
 	}
-	return session->Login == Administrator ? Success : AccessDenied;
+	if (session->Login == LoggedOut || (administratorOnly && session->Login != Administrator))
+	{
+		return AccessDenied;
+	}
+	return Success;
 }
 
 int EnkyLC_SetPassword(int handle, int type, const unsigned char *password, int retries)
 {
 	Session *session = GetSession(handle);
-	int result = CheckAdministrator(session);
+	int result = CheckLogin(session, 1);
 	if (result != Success)
 	{
 		return result;
@@ -210,17 +215,14 @@ int EnkyLC_ChangePassword(int handle, int type, const unsigned char *oldPassword
 int EnkyLC_Read(int handle, int block, unsigned char *buffer)
 {
 	Session *session = GetSession(handle);
-	if (session == NULL)
+	int result = CheckLogin(session, 0);
+	if (result != Success)
 	{
-		return InvalidParameter;
+		return result;
 	}
 	if (block < 0 || block >= BLOCK_COUNT)
 	{
 		return InvalidBlockNumber;
-	}
-	if (session->Login == LoggedOut)
-	{
-		return AccessDenied;
 	}
 	memcpy(buffer, session->Dongle->Blocks[block], BlockSizes[block]);
 	return Success;
@@ -229,7 +231,7 @@ int EnkyLC_Read(int handle, int block, unsigned char *buffer)
 int EnkyLC_Write(int handle, int block, const unsigned char *buffer)
 {
 	Session *session = GetSession(handle);
-	int result = CheckAdministrator(session);
+	int result = CheckLogin(session, 1);
 	if (result != Success)
 	{
 		return result;
@@ -245,15 +247,11 @@ int EnkyLC_Write(int handle, int block, const unsigned char *buffer)
 static int Transform(int handle, const unsigned char *input, unsigned char *output, int decrypt)
 {
 	Session *session = GetSession(handle);
+	int i, result = CheckLogin(session, 0);
 	const unsigned char *key;
-	int i;
-	if (session == NULL)
+	if (result != Success)
 	{
-		return InvalidParameter;
-	}
-	if (session->Login == LoggedOut)
-	{
-		return AccessDenied;
+		return result;
 	}
 	key = session->Dongle->Keys[Authentication];
 	for (i = 0; i < CRYPT_LENGTH; i++)
@@ -288,7 +286,7 @@ int EnkyLC_GetHardwareInfo(int handle, HardwareInfo *hardwareInfo)
 int EnkyLC_SetKey(int handle, int type, const unsigned char *key)
 {
 	Session *session = GetSession(handle);
-	int result = CheckAdministrator(session);
+	int result = CheckLogin(session, 1);
 	if (result != Success)
 	{
 		return result;

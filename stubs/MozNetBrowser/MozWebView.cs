@@ -120,7 +120,7 @@ namespace SynoVan.MozNet
             if (isPage)
             {
                 if (step != 0) _index += step;
-                else if (Url == null || Url != uri)
+                else if (Url != uri)
                 {
                     _history.RemoveRange(_index + 1, _history.Count - _index - 1);
                     _history.Add(uri);
