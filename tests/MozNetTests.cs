@@ -53,7 +53,7 @@ namespace Tests
                 "new.dll, new.xpt   // added",
                 "../outside.dll, ../outside.xpt",
                 "[unregister]",
-                "old.xpt, old.dll",
+                "old.xpt , old.dll",
                 "[upgrade]",
                 "up.dll, up.xpt"));
 

@@ -118,7 +118,7 @@ namespace SynoVan.MozNet
 
                                         if (line.Contains(","))
                                         {
-                                            var comp = line.Split(',');
+                                            var comp = Array.ConvertAll(line.Split(','), part => part.Trim());
 
                                             // Either order works; the part ending in "xpt" is the
                                             // type library. e.g. "foo.dll, foo.xpt" gives n
