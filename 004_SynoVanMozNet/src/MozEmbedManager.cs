@@ -58,33 +58,36 @@ namespace SynoVan.MozNet
                 if (old > curr) { extract = true; SetCurrentVersion(old.ToString()); }
             }
 
-            if (extract)
-            {
-                // FastZip is reached only by reflection, so SharpZipLib must be loaded from its
-                // embedded resource first.
-                bool loaded = ExtractSharpZipLib();
-                if (loaded)
-                {
-                    // A missing zip resource gives a null stream, skipping extraction; the xul.dll
-                    // check below then yields null.
-                    using (var zipStream = ExtractZipFileToStream())
-                        if ((zipStream != null && zipStream.Length > 0) && loaded)
-                            using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
-                            {
-                                if (!szl.ExtractZipStream(zipStream, extractPath))
-                                    throw new Exception("Unable to extract embedded runtime.");
-                            }
-                    // Drops only the reference; an assembly loaded into the AppDomain stays
-                    // loaded.
-                    ASMSharpZip = null;
-                }
-            }
+            if (extract) ExtractRuntimeZip(extractPath);
 
             var fPath = System.IO.Path.Combine(extractPath, "xul.dll");
 
             if (!File.Exists(fPath)) extractPath = null;
 
             return extractPath;
+        }
+
+        // Extracts the embedded runtime zip into extractPath
+        static void ExtractRuntimeZip(string extractPath)
+        {
+            // FastZip is reached only by reflection, so SharpZipLib must be loaded from its
+            // embedded resource first.
+            bool loaded = ExtractSharpZipLib();
+            if (loaded)
+            {
+                // A missing zip resource gives a null stream, skipping extraction; the caller's
+                // xul.dll check then finds no runtime.
+                using (var zipStream = ExtractZipFileToStream())
+                    if ((zipStream != null && zipStream.Length > 0) && loaded)
+                        using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
+                        {
+                            if (!szl.ExtractZipStream(zipStream, extractPath))
+                                throw new Exception("Unable to extract embedded runtime.");
+                        }
+                // Drops only the reference; an assembly loaded into the AppDomain stays
+                // loaded.
+                ASMSharpZip = null;
+            }
         }
        
         // Persist the current runtime version
@@ -190,16 +193,7 @@ namespace SynoVan.MozNet
             XulRunnerPath = xulRunnerPath;
             if (!XRExtractionRequired) return;
 
-            if (ExtractSharpZipLib())
-            {
-                using (var zipStream = ExtractZipFileToStream())
-                using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
-                {
-                    if (!szl.ExtractZipStream(zipStream, XulRunnerPath + "\\xulrunner"))
-                        throw new Exception("Unable to extract embedded runtime.");
-                }
-                ASMSharpZip = null;
-            }
+            ExtractRuntimeZip(XulRunnerPath + "\\xulrunner");
             if (XRExtractionRequired) throw new Exception("Unable to extract embedded runtime.");
         }
         internal static Assembly ASMSharpZip { get; private set; }
