@@ -89,7 +89,12 @@ namespace ToolsBase
 			if (mozAnchorElement != null && mozAnchorElement.Target != "" && mozAnchorElement.Target != "_self" && mozAnchorElement.Target != "_parent" && mozAnchorElement.Target != "_top")
 			{
 				e.Handled = true;
-				Process.Start(mozAnchorElement.Href);
+				// Only a web address goes to the shell; a page's link to a local file or program opens nothing.
+				Uri address;
+				if (Uri.TryCreate(mozAnchorElement.Href, UriKind.Absolute, out address) && (address.Scheme == Uri.UriSchemeHttp || address.Scheme == Uri.UriSchemeHttps))
+				{
+					Process.Start(address.AbsoluteUri);
+				}
 			}
 		}
 
