@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EventProviderAdvisesOneSinkPerHandlerAndUnadvisesOnRemove()
+        public void EventProviderAdvisesOneSinkPerHandlerAndUnadvisesOnRemoveAndDispose()
         {
             var attribute = typeof(_DVelraDexEvents_Event).GetCustomAttribute<ComEventInterfaceAttribute>();
             Assert.Equal(typeof(_DVelraDexEvents), attribute.SourceInterface);
@@ -70,6 +70,11 @@ namespace Tests
             foreach (var sink in source.Sinks.Values) { sink.Error(VelraDexError.fatalError); sink.EventLogged("two"); }
             Assert.Single(errors);
             Assert.Equal(new[] { "one", "two" }, logged);
+
+            // Dispose unadvises the sink still attached; releasing the test double, which is no
+            // COM object, then fails.
+            Assert.Throws<ArgumentException>(() => ((IDisposable)events).Dispose());
+            Assert.Empty(source.Sinks);
         }
 
         // A test double of the native control's connection point for _DVelraDexEvents.

@@ -477,11 +477,24 @@ namespace VelraDex
         }
         
         /// <summary>
-        /// This only suppresses finalization. Sinks stay advised until each handler is removed
-        /// through its event.
+        /// Unadvises every sink still attached and releases the connection point, as removing the
+        /// last handler does, then suppresses finalization.
         /// </summary>
         public void Dispose()
         {
+            lock (this)
+            {
+                if ((m_ConnectionPoint != null))
+                {
+                    foreach (_DVelraDexEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+                    {
+                        m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             System.GC.SuppressFinalize(this);
         }
     }
