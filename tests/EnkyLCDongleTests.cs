@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using EnkyLC;
 using Xunit;
@@ -181,6 +182,15 @@ namespace Tests
             Assert.Throws<InvalidOperationException>(() => dongle.Read(EnkyLCBlock.Block0));
             Assert.Throws<InvalidOperationException>(() => dongle.GetHardwareInfo());
             Assert.Throws<InvalidOperationException>(() => dongle.Update(new byte[549]));
+
+            // A handle closed beneath the dongle: Dispose reports the failed close, the finalizer
+            // ignores it and ends the dongle.
+            var closedBeneath = new EnkyLCDongle(0);
+            var handle = typeof(EnkyLCDongle).GetField("_Handle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(closedBeneath);
+            typeof(EnkyLCDongle).Assembly.GetType("EnkyLC.EnkyLCAPI").GetMethod("Close").Invoke(null, new[] { handle });
+            Assert.Equal(EnkyLCReturnCode.InvalidParameter, Assert.Throws<EnkyLCException>(() => closedBeneath.Dispose()).ReturnCode);
+            typeof(EnkyLCDongle).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(closedBeneath, null);
+            Assert.True(closedBeneath.IsDisposed);
         }
     }
 }

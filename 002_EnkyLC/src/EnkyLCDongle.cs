@@ -38,9 +38,9 @@ namespace EnkyLC
 		}
 
 		/// <summary>
-		/// Both the finalizer and Dispose do the same work, because the disposing flag is never
-		/// consulted. If Close reports an error, the exception leaves IsDisposed false and the
-		/// handle set, so a later Dispose tries to close it again.
+		/// Both the finalizer and Dispose close the handle. If Close reports an error, Dispose
+		/// throws and leaves IsDisposed false and the handle set, so a later Dispose tries to close
+		/// it again; the finalizer, which must not throw, ignores the error.
 		/// </summary>
 		protected virtual void Dispose( Boolean disposing )
 		{
@@ -51,9 +51,13 @@ namespace EnkyLC
 
 			if( _Handle != EnkyLCHandle.Empty )
 			{
-				EnkyLCException.ThrowOnError( EnkyLCAPI.Close( _Handle ) );
-				// The handle is cleared right after a successful close, so a repeated Dispose
-				// cannot close it twice.
+				EnkyLCReturnCode closeResult = EnkyLCAPI.Close( _Handle );
+				if( disposing )
+				{
+					EnkyLCException.ThrowOnError( closeResult );
+				}
+				// The handle is cleared right after a successful close (in the finalizer after any
+				// close), so a repeated Dispose cannot close it twice.
 				_Handle = EnkyLCHandle.Empty;
 			}
 
