@@ -69,6 +69,13 @@ namespace Tests
             Assert.Equal(new[] { "new.dll", "up.dll" }, saved.Skip(saved.Length - 2));
             Assert.DoesNotContain("old.dll", saved);
             Assert.DoesNotContain("../outside.dll", saved);
+
+            // An upgrade whose source is missing fails before the installed files are deleted.
+            File.Delete(Path.Combine(source, "up.xpt"));
+            File.WriteAllText(config, "[upgrade]\nup.dll, up.xpt");
+            Assert.Throws<FileNotFoundException>(() => XPComponentRegistrar.LoadConfigFile(config));
+            Assert.Equal("new up.xpt", File.ReadAllText(Path.Combine(components, "up.xpt")));
+            Assert.Equal("new up.dll", File.ReadAllText(Path.Combine(components, "up.dll")));
             Directory.Delete(folder, true);
         }
     }

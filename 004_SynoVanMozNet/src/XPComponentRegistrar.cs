@@ -149,20 +149,25 @@ namespace SynoVan.MozNet
                                                     // end.
                                                     AppendCompToList(dll);
 
+                                                    // Sources are read from the config file's folder. A
+                                                    // missing source throws here, before the old files
+                                                    // are deleted and the list is saved.
+                                                    var _n = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
+                                                    var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
+
                                                     if (File.Exists(path_n))
                                                         File.Delete(path_n);
 
                                                     if (File.Exists(path_dll))
                                                         File.Delete(path_dll);
 
-                                                    // Sources are read from the config file's folder. A
-                                                    // missing source throws here, after the old files
-                                                    // are deleted and before the list is saved.
-                                                    var _n = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
-                                                    writeByteArrayToFile(_n, path_n);
+                                                    // A component whose files could not be written is
+                                                    // not listed.
+                                                    if (!writeByteArrayToFile(_n, path_n))
+                                                        RemoveCompFromList(dll);
 
-                                                    var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
-                                                    writeByteArrayToFile(_dll, path_dll);
+                                                    if (!writeByteArrayToFile(_dll, path_dll))
+                                                        RemoveCompFromList(dll);
                                                 }
 
                                                 break;
@@ -183,10 +188,12 @@ namespace SynoVan.MozNet
                                                     AppendCompToList(dll);
 
                                                     var _xpt = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
-                                                    writeByteArrayToFile(_xpt, path_n);
+                                                    if (!writeByteArrayToFile(_xpt, path_n))
+                                                        RemoveCompFromList(dll);
 
                                                     var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
-                                                    writeByteArrayToFile(_dll, path_dll);
+                                                    if (!writeByteArrayToFile(_dll, path_dll))
+                                                        RemoveCompFromList(dll);
                                                 }
 
                                                 break;
@@ -248,13 +255,15 @@ namespace SynoVan.MozNet
 
             try
             {
-                // FileMode.Create truncates an existing file; any error is swallowed and reported
-                // as false.
-                FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite);
-                BinaryWriter bin = new BinaryWriter(fs);
+                // FileMode.Create truncates an existing file; any error is reported as false, and
+                // the file is closed either way.
+                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                {
+                    BinaryWriter bin = new BinaryWriter(fs);
 
-                bin.Write(buff);
-                bin.Close();
+                    bin.Write(buff);
+                    bin.Close();
+                }
 
                 ok = true;
             }
