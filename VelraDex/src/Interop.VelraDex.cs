@@ -38,12 +38,10 @@ namespace VelraDex
         /// </summary>
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP = null;
             // FindConnectionPoint takes the interface id by reference, so the id is held in a
             // local. A failing HRESULT surfaces as an exception and nothing is attached.
-            System.Guid tmp = new System.Guid(new byte[] { 55, 39, 35, 175, 6, 168, 44, 79, 149, 96, 18, 148, 164, 49, 42, 107 });
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out pCP);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            System.Guid eventsInterfaceId = typeof(_DVelraDexEvents).GUID;
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out m_ConnectionPoint);
             // This is a new list every time; any earlier list was dropped together with the
             // released connection point.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
