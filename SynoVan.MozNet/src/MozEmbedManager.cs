@@ -32,13 +32,11 @@ namespace SynoVan.MozNet
         // Extract the runtime zip from resource to common app-data
         static string ExtractRuntime()
         {
-            Assembly entryAsm = Assembly.GetEntryAssembly();
-
-            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
+            string assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            assemblyVersion = assemblyVersion.Substring(0, assemblyVersion.LastIndexOf("."));
 
             // Extract runtime
-            var extractPath = String.Format(ExtractPath, temp_version);
+            var extractPath = String.Format(ExtractPath, assemblyVersion);
             bool extract = false;
 
             // Extract first time run
@@ -52,17 +50,17 @@ namespace SynoVan.MozNet
             if (String.IsNullOrEmpty(current)) { extract = true; SetCurrentVersion(RuntimeReleaseCode); }
             else
             {
-                var old = new Version(RuntimeReleaseCode);
-                var curr = new Version(current);
+                var release = new Version(RuntimeReleaseCode);
+                var recorded = new Version(current);
 
-                if (old > curr) { extract = true; SetCurrentVersion(old.ToString()); }
+                if (release > recorded) { extract = true; SetCurrentVersion(release.ToString()); }
             }
 
             if (extract) ExtractRuntimeZip(extractPath);
 
-            var fPath = System.IO.Path.Combine(extractPath, "xul.dll");
+            var xulPath = System.IO.Path.Combine(extractPath, "xul.dll");
 
-            if (!File.Exists(fPath)) extractPath = null;
+            if (!File.Exists(xulPath)) extractPath = null;
 
             return extractPath;
         }
@@ -78,10 +76,10 @@ namespace SynoVan.MozNet
                 // A missing zip resource gives a null stream, skipping extraction; the caller's
                 // xul.dll check then finds no runtime.
                 using (var zipStream = ExtractZipFileToStream())
-                    if ((zipStream != null && zipStream.Length > 0) && loaded)
-                        using (SharpZipWrapper szl = new SharpZipWrapper(ASMSharpZip))
+                    if (zipStream != null && zipStream.Length > 0)
+                        using (SharpZipWrapper sharpZip = new SharpZipWrapper(ASMSharpZip))
                         {
-                            if (!szl.ExtractZipStream(zipStream, extractPath))
+                            if (!sharpZip.ExtractZipStream(zipStream, extractPath))
                                 throw new Exception("Unable to extract embedded runtime.");
                         }
                 // Drops only the reference; an assembly loaded into the AppDomain stays
@@ -93,12 +91,10 @@ namespace SynoVan.MozNet
         // Persist the current runtime version
         static void SetCurrentVersion(string version)
         {
-            Assembly entryAsm = Assembly.GetEntryAssembly();
-
-            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
+            string assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            assemblyVersion = assemblyVersion.Substring(0, assemblyVersion.LastIndexOf("."));
             
-            var extractPath = String.Format(ExtractPath, temp_version);
+            var extractPath = String.Format(ExtractPath, assemblyVersion);
 
             if (Directory.Exists(extractPath))
             {
@@ -112,12 +108,10 @@ namespace SynoVan.MozNet
             // Stays null when the folder or moznet.dat is missing, which ExtractRuntime treats as
             // a first run.
             string current = null;
-            Assembly entryAsm = Assembly.GetEntryAssembly();
+            string assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            assemblyVersion = assemblyVersion.Substring(0, assemblyVersion.LastIndexOf("."));
 
-            string temp_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            temp_version = temp_version.Substring(0, temp_version.LastIndexOf("."));
-
-            var extractPath = String.Format(ExtractPath, temp_version);
+            var extractPath = String.Format(ExtractPath, assemblyVersion);
 
             if (Directory.Exists(extractPath))
             {
@@ -201,14 +195,14 @@ namespace SynoVan.MozNet
         {
             return Assembly.GetExecutingAssembly().GetManifestResourceStream(RuntimeZipFileName);
         }
-        // Extract asssemblu from resource
+        // Extract assembly from resource
         static byte[] ExtractAssembly(string asmName)
         {
             byte[] buffer = null;
 
-            using (var st_asm = Assembly.GetExecutingAssembly().GetManifestResourceStream(asmName))
+            using (var resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(asmName))
             {
-                if (st_asm != null) buffer = StreamToBytes(st_asm);
+                if (resourceStream != null) buffer = StreamToBytes(resourceStream);
             }
 
             return buffer;
@@ -217,16 +211,16 @@ namespace SynoVan.MozNet
         // Extract #SharpZipLib from resource
         private static bool ExtractSharpZipLib()
         {
-            var asm = ExtractAssembly(SharpZipFileName);
+            var assemblyBytes = ExtractAssembly(SharpZipFileName);
 
-            if ((asm != null) && (asm.Length > 0)) { ASMSharpZip = Assembly.Load(asm); return true; }
+            if ((assemblyBytes != null) && (assemblyBytes.Length > 0)) { ASMSharpZip = Assembly.Load(assemblyBytes); return true; }
 
             return false;
         }
         private static byte[] StreamToBytes(Stream input)
         {
             int length = (input.CanSeek) ? (int)input.Length : 0;
-            var temp_buffer = new MemoryStream(length);
+            var output = new MemoryStream(length);
             try
             {
                 int read;
@@ -235,14 +229,14 @@ namespace SynoVan.MozNet
                 {
                     // Only a zero read marks the end; writing that final empty chunk is harmless.
                     read = input.Read(buffer, 0, buffer.Length);
-                    temp_buffer.Write(buffer, 0, read);
+                    output.Write(buffer, 0, read);
                 } while (read != 0);
 
-                return temp_buffer.ToArray();
+                return output.ToArray();
             }
             finally
             {
-                if (temp_buffer != null) temp_buffer.Dispose();
+                if (output != null) output.Dispose();
             }
         }
     }
