@@ -49,14 +49,14 @@ namespace SynoVan.MozNet
                     CompListPath = Path.Combine(CompListPath, "components\\components.list");
                     if (File.Exists(CompListPath))
                     {
-                        var rd = File.ReadAllText(CompListPath);
-                        if (!string.IsNullOrEmpty(rd))
+                        var text = File.ReadAllText(CompListPath);
+                        if (!string.IsNullOrEmpty(text))
                         {
                             _compList = new List<string>();
                             // Split on \n only, matching SaveCompList's format; duplicates are
                             // dropped, keeping first-seen order.
-                            foreach (var tmp in rd.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries))
-                                if (!_compList.Contains(tmp)) _compList.Add(tmp);
+                            foreach (var comp in text.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries))
+                                if (!_compList.Contains(comp)) _compList.Add(comp);
                         }
                     }
                 }
@@ -67,7 +67,7 @@ namespace SynoVan.MozNet
         {
 
         }
-        // *** Loads a custom compoenent config file and updates it
+        // *** Loads a custom component config file and updates it
 
         // Format:      <Register / Unregister /> , < name(.xpt) , name(.dll) />
 
@@ -80,11 +80,11 @@ namespace SynoVan.MozNet
                     string baseDir = System.IO.Path.GetDirectoryName(filePath);
 
                     ConfigFilePath = filePath;
-                    var temp = File.ReadAllText(ConfigFilePath);
+                    var config = File.ReadAllText(ConfigFilePath);
 
-                    if (!string.IsNullOrEmpty(temp))
+                    if (!string.IsNullOrEmpty(config))
                     {
-                        using (StringReader sr = new StringReader(temp))
+                        using (StringReader sr = new StringReader(config))
                         {
                             string line = null;
 
@@ -114,18 +114,18 @@ namespace SynoVan.MozNet
                                     else if (op > -2)
                                     {
                                         // Setup up component
-                                        string n = null, dll = null;
+                                        string xpt = null, dll = null;
 
                                         if (line.Contains(","))
                                         {
-                                            var comp = Array.ConvertAll(line.Split(','), part => part.Trim());
+                                            var parts = Array.ConvertAll(line.Split(','), part => part.Trim());
 
                                             // Either order works; the part ending in "xpt" is the
-                                            // type library. e.g. "foo.dll, foo.xpt" gives n
+                                            // type library. e.g. "foo.dll, foo.xpt" gives xpt
                                             // "foo.xpt", dll "foo.dll". Extra comma-separated
                                             // parts are ignored.
-                                            n = (comp[0].ToLower().EndsWith("xpt") ? comp[0] : comp[1]).Trim();
-                                            dll = (!comp[0].ToLower().EndsWith("xpt") ? comp[0] : comp[1]).Trim();
+                                            xpt = parts[0].ToLower().EndsWith("xpt") ? parts[0] : parts[1];
+                                            dll = !parts[0].ToLower().EndsWith("xpt") ? parts[0] : parts[1];
                                         }
 
                                         switch (op)
@@ -136,12 +136,12 @@ namespace SynoVan.MozNet
 
                                                 if (line.Contains(","))
                                                 {
-                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_xpt = GetComponentFilePath(xpt);
                                                     var path_dll = GetComponentFilePath(dll);
 
                                                     // A name resolving outside the components folder
                                                     // skips the whole entry.
-                                                    if ((path_n == null) || (path_dll == null))
+                                                    if ((path_xpt == null) || (path_dll == null))
                                                         break;
 
                                                     RemoveCompFromList(dll);
@@ -152,18 +152,18 @@ namespace SynoVan.MozNet
                                                     // Sources are read from the config file's folder. A
                                                     // missing source throws here, before the old files
                                                     // are deleted and the list is saved.
-                                                    var _n = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
+                                                    var _xpt = File.ReadAllBytes(System.IO.Path.Combine(baseDir, xpt));
                                                     var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
 
-                                                    if (File.Exists(path_n))
-                                                        File.Delete(path_n);
+                                                    if (File.Exists(path_xpt))
+                                                        File.Delete(path_xpt);
 
                                                     if (File.Exists(path_dll))
                                                         File.Delete(path_dll);
 
                                                     // A component whose files could not be written is
                                                     // not listed.
-                                                    if (!writeByteArrayToFile(_n, path_n))
+                                                    if (!writeByteArrayToFile(_xpt, path_xpt))
                                                         RemoveCompFromList(dll);
 
                                                     if (!writeByteArrayToFile(_dll, path_dll))
@@ -179,16 +179,16 @@ namespace SynoVan.MozNet
 
                                                 if (line.Contains(","))
                                                 {
-                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_xpt = GetComponentFilePath(xpt);
                                                     var path_dll = GetComponentFilePath(dll);
 
-                                                    if ((path_n == null) || (path_dll == null))
+                                                    if ((path_xpt == null) || (path_dll == null))
                                                         break;
 
                                                     AppendCompToList(dll);
 
-                                                    var _xpt = File.ReadAllBytes(System.IO.Path.Combine(baseDir, n));
-                                                    if (!writeByteArrayToFile(_xpt, path_n))
+                                                    var _xpt = File.ReadAllBytes(System.IO.Path.Combine(baseDir, xpt));
+                                                    if (!writeByteArrayToFile(_xpt, path_xpt))
                                                         RemoveCompFromList(dll);
 
                                                     var _dll = File.ReadAllBytes(System.IO.Path.Combine(baseDir, dll));
@@ -205,17 +205,17 @@ namespace SynoVan.MozNet
 
                                                 if (line.Contains(","))
                                                 {
-                                                    var path_n = GetComponentFilePath(n);
+                                                    var path_xpt = GetComponentFilePath(xpt);
                                                     var path_dll = GetComponentFilePath(dll);
 
-                                                    if ((path_n == null) || (path_dll == null))
+                                                    if ((path_xpt == null) || (path_dll == null))
                                                         break;
 
                                                     RemoveCompFromList(dll);
 
                                                     // Files already absent are skipped.
-                                                    if (File.Exists(path_n))
-                                                        File.Delete(path_n);
+                                                    if (File.Exists(path_xpt))
+                                                        File.Delete(path_xpt);
 
                                                     if (File.Exists(path_dll))
                                                         File.Delete(path_dll);
@@ -288,13 +288,13 @@ namespace SynoVan.MozNet
                 // An empty list writes nothing and leaves the old file and cache files in place.
                 if ((ComponentList != null) && (ComponentList.Count > 0))
                 {
-                    string stream = null;
+                    string text = null;
                     // e.g. [a.dll, b.dll] gives "a.dll\nb.dll\n".
-                    foreach (var comp in ComponentList) stream += comp + "\n";
+                    foreach (var comp in ComponentList) text += comp + "\n";
 
-                    if (!string.IsNullOrEmpty(stream))
+                    if (!string.IsNullOrEmpty(text))
                     {
-                        File.WriteAllText(CompListPath, stream);
+                        File.WriteAllText(CompListPath, text);
 
                         File.Delete(Path.Combine(ComponentDirPath, compreg_dat));
                         File.Delete(Path.Combine(ComponentDirPath, xpti_dat));
