@@ -30,7 +30,7 @@ namespace ToolsBase
 			}
 		}
 
-		private bool OvewriteDisableInteractions = true;
+		private bool OverwriteDisableInteractions = true;
 
 		public WebBrowserWindow(string profilePath)
 		{
@@ -139,13 +139,13 @@ namespace ToolsBase
 
 		private void webBrowser_Navigating(object sender, MozNavigatingEventArgs e)
 		{
-			this.OvewriteDisableInteractions = true;
+			this.OverwriteDisableInteractions = true;
 			this.DisableInteractions();
 		}
 
 		private void webBrowser_DocumentCompleted(object sender, EventArgs e)
 		{
-			if (this.OvewriteDisableInteractions)
+			if (this.OverwriteDisableInteractions)
 			{
 				this.EnableInteractions();
 			}
@@ -197,7 +197,7 @@ namespace ToolsBase
 					break;
 				}
 				case "DisableInteractions":
-					this.OvewriteDisableInteractions = false;
+					this.OverwriteDisableInteractions = false;
 					this.DisableInteractions();
 					break;
 				case "EnableInteractions":
@@ -211,8 +211,7 @@ namespace ToolsBase
 					string packageUrl = (string)parameters[2];
 					try
 					{
-						DongleType parsedType = (DongleType)Enum.Parse(typeof(DongleType), dongleTypeName);
-						this._DongleUpdate.DongleType = parsedType;
+						this._DongleUpdate.DongleType = (DongleType)Enum.Parse(typeof(DongleType), dongleTypeName);
 						this._DongleUpdate.DongleHardwareId = dongleHardwareId;
 					}
 					catch
@@ -269,8 +268,7 @@ namespace ToolsBase
 			ThreadPool.QueueUserWorkItem(delegate(object o)
 			{
 				WebBrowserWindow.DongleUpdate dongleUpdate = (WebBrowserWindow.DongleUpdate)o;
-				DongleType dongleType = dongleUpdate.DongleType;
-				if (dongleType == DongleType.MagPro)
+				if (dongleUpdate.DongleType == DongleType.MagPro)
 				{
 					try
 					{
