@@ -171,11 +171,11 @@ namespace SynoVan.MozNet
                 bool extract = true;
                 if (!String.IsNullOrEmpty(XulRunnerPath))
                 {
-                    var xr_path_new = XulRunnerPath + "\\xulrunner";
-                    if (Directory.Exists(xr_path_new)) extract = !File.Exists(xr_path_new + "\\xul.dll");
+                    var runtimePath = XulRunnerPath + "\\xulrunner";
+                    if (Directory.Exists(runtimePath)) extract = !File.Exists(runtimePath + "\\xul.dll");
                     // ZipExtractPath is set only when xul.dll is found; XPComponentRegistrar's
                     // static constructor reads it once.
-                    if (!extract) ZipExtractPath = xr_path_new;
+                    if (!extract) ZipExtractPath = runtimePath;
                 }
                 return extract;
             }
